@@ -219,7 +219,7 @@ namespace DiabetesPilot.Data
                 if (good)
                     break;
             }
-            if (i == 255)
+            if (i > 255)
                 throw new Exception("Unable to find free ID for new category");
             else
             {
@@ -896,6 +896,7 @@ namespace DiabetesPilot.Data
                 cmd.CommandText = "UPDATE Foods SET FoodDesc = FoodDesc || ' [' || ServingDesc || ']' WHERE LENGTH(ServingDesc)>1";
                 cmd.ExecuteNonQuery();
                 cmd.CommandText = "UPDATE Meals SET FoodDesc = FoodDesc || ' [' || ServingDesc || ']' WHERE LENGTH(ServingDesc)>1";
+                cmd.ExecuteNonQuery();
                 tr.Commit();
 
                 /* We need to use the older SQLite DB format to run on CE.  Even though this
@@ -1893,7 +1894,7 @@ namespace DiabetesPilot.Data
                     view.Sort = "ChildCat";
                     short temp;
                     temp = 30000;
-                    for (int j = 1; j < view.Count; j++)
+                    for (int j = 0; j < view.Count; j++)
                     {
                         if (((DPDataSet.FoodsRow)view[j].Row).ChildCat > temp + 1)
                         {
