@@ -257,15 +257,15 @@ namespace DiabetesPilot.Data
                     // more step.
                     case 1:
                         ConvertV1FileToV3();
-                        // The V1/V2 converters leave a filled dataset and an open connection on
-                        // the new file; Close drops them, and the mutex, before the V3-to-V4 step
-                        // opens its own connection to the same file.
-                        Close();
+                        // The V1/V2 converters leave a filled dataset and the connection on the new
+                        // file; the connection is closed before the V3-to-V4 step opens its own to
+                        // the same file, while the name and the lock stay.
+                        dataConnection.Close();
                         ConvertV3FileToV4();
                         goto case 4;
                     case 2:
                         ConvertV2FileToV3();
-                        Close();
+                        dataConnection.Close();
                         ConvertV3FileToV4();
                         goto case 4;
                     case 3:
@@ -1965,12 +1965,12 @@ namespace DiabetesPilot.Data
             {
                 case 1:
                     ConvertV1FileToV3();
-                    Close();
+                    dataConnection.Close();
                     ConvertV3FileToV4();
                     goto case 4;
                 case 2:
                     ConvertV2FileToV3();
-                    Close();
+                    dataConnection.Close();
                     ConvertV3FileToV4();
                     goto case 4;
                 case 3:
