@@ -9,7 +9,6 @@ namespace DiabetesPilot.Data
     /// these names here; the file stores them as TimeField and ValueField, and the table adapters
     /// map them. New rows get negative IDs until the file assigns theirs on insert.
     /// </summary>
-    [System.ComponentModel.DesignerCategory("code")]
     public class DPDataSet : DataSet
     {
         public DPDataSet()

@@ -9,7 +9,6 @@ namespace DiabetesPilot.Data.DPDataSetTableAdapters
     /// is made from the table's columns, each stored in the file under FileColumn(name). An
     /// autonumbered key below 1 is left to the file to assign, and the row is given that value.
     /// </summary>
-    [System.ComponentModel.DesignerCategory("code")]
     public abstract class DPTableAdapter : System.ComponentModel.Component
     {
         private readonly string tableName;

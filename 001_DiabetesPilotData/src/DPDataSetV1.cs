@@ -7,7 +7,6 @@ namespace DiabetesPilot.Data
     /// Typed DataSet of the first file format: a gzipped XML file that WriteXml of this DataSet
     /// writes. ConvertV1FileToV3 reads it back and copies its columns by name into DPDataSet.
     /// </summary>
-    [System.ComponentModel.DesignerCategory("code")]
     public class DPDataSetV1 : DataSet
     {
         public DPDataSetV1()
