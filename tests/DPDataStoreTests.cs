@@ -171,6 +171,21 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void D6_TheFirstCategoryOfANewFileIsMadeAndSaved()
+        {
+            string name = Fresh("categories-new");
+            DPDataStore store = new DPDataStore();
+            Assert.True(store.Open(name, true, true));
+            Assert.Equal(128, store.GetIDForCategory("Gym"));
+            Assert.Equal(129, store.GetIDForCategory("Lunch"));
+            Assert.Equal(128, store.GetIDForCategory("Gym"));
+            store.Close();
+            DataRow[] cats = Open(name).Dataset.Categories.Select("", "SortOrder");
+            Assert.Equal(new object[] { "Gym", "Lunch" }, Array.ConvertAll(cats, c => c["CatName"]));
+            Assert.Equal(new object[] { 1, 2 }, Array.ConvertAll(cats, c => c["SortOrder"]));
+        }
+
+        [Fact]
         public void D6_CategoryIDsUseTheWholeRangeUpTo255AndNoMore()
         {
             string name = Fresh("categories-full");

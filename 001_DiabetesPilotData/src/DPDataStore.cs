@@ -226,7 +226,9 @@ namespace DiabetesPilot.Data
                 DPDataSet.CategoriesRow cat = dataset.Categories.NewCategoriesRow();
                 cat.CatName = name;
                 cat.CatID = i;
-                cat.SortOrder = (int)dataset.Categories.Compute("MAX(SortOrder)","") + 1;
+                // With no categories yet, MAX is DBNull and the new one is the first.
+                object max = dataset.Categories.Compute("MAX(SortOrder)","");
+                cat.SortOrder = (max.Equals(DBNull.Value) ? 0 : (int)max) + 1;
                 dataset.Categories.AddCategoriesRow(cat);
                 // A new category is saved to the file at once, not on the next UpdateAll.
                 this.categoriesTableAdapter.Update(dataset.Categories);
