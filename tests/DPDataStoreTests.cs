@@ -31,7 +31,7 @@ namespace Backend.Tests
         [Fact]
         public void D2_OpenLoadsTheTablesAndRenumbersCategories()
         {
-            string name = Fresh("open");
+            string name = Fresh("open.with.dots");
             DPDataStore store = Open(name, true);
             AddCategory(store, 0, "Unfiled", 0);
             AddCategory(store, 128, "B", 7);
@@ -223,7 +223,7 @@ namespace Backend.Tests
         [Fact]
         public void D11_AutomaticBackupsRotateAndRestore()
         {
-            string name = Fresh("autobackup");
+            string name = Fresh("auto.backup");
             DPDataStore store = Open(name, true);
             store.AutoBackup();
             string newest = Path.Combine(DPProperties.BackupDir, name + ".1");
@@ -287,6 +287,7 @@ namespace Backend.Tests
             DPDataStore other = Open(target, true);
             other.SetPref("ReportName", "Kept");
             other.ImportCEFile(export);
+            Assert.Equal(25.0, other.Dataset.RecData[0]["Value"]);
             other.Close();
             other = Open(target);
             Assert.Equal("1 medium", Foods(other, "Apple")[0]["ServingDesc"]);

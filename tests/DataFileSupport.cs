@@ -19,8 +19,8 @@ namespace Backend.Tests
             name = "test-" + name;
             foreach (string ext in new[] { ".dpd", ".old", ".v3" })
                 File.Delete(DPProperties.DataDir + name + ext);
-            for (int i = 1; i <= 4; i++)
-                File.Delete(Path.Combine(DPProperties.BackupDir, name + "." + i));
+            foreach (string ext in new[] { "1", "2", "3", "4", "v3" })
+                File.Delete(Path.Combine(DPProperties.BackupDir, name + "." + ext));
             return name;
         }
 

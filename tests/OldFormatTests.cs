@@ -122,7 +122,7 @@ namespace Backend.Tests
         public void D8_ThePreConversionCopyIsMadeOnce()
         {
             string name = Fresh("v3-copy");
-            string copy = DPProperties.DataDir + name + ".v3";
+            string copy = Path.Combine(DPProperties.BackupDir, name + ".v3");
             MakeV3(PathOf(name), null, "Apple [1 medium]");
             Open(name).Close();
             MakeV3(PathOf(name), null, "Pear [2]");

@@ -238,8 +238,8 @@ namespace DiabetesPilot.Data
 
         public bool Open(string name, bool createnew, bool takeLock)
         {
-            // The ".dpd" extension is forced whatever extension the name has.
-            dataFilePath = Path.Combine(DPProperties.DataDir, Path.ChangeExtension(name, ".dpd"));
+            // The name is the short name that FileList gives and Create takes, dots included.
+            dataFilePath = Path.Combine(DPProperties.DataDir, name + ".dpd");
             shortname = name;
             dataset = null;
             fileMutex = null;
@@ -363,7 +363,7 @@ namespace DiabetesPilot.Data
                 if (!this.Loaded)
                     return;
                 string newest;
-                newest = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(ShortName, "1"));
+                newest = Path.Combine(DPProperties.BackupDir, ShortName + ".1");
                 if (File.Exists(newest))
                 {
                     TimeSpan u = DateTime.Now.Subtract(File.GetCreationTime(newest));
@@ -378,14 +378,14 @@ namespace DiabetesPilot.Data
             // copies are kept and .1 is always the newest.
             for (i = DAYSTOKEEP; i > 1; i--)
             {
-                newName = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(ShortName, i.ToString()));
-                oldName = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(ShortName, (i - 1).ToString()));
+                newName = Path.Combine(DPProperties.BackupDir, ShortName + "." + i);
+                oldName = Path.Combine(DPProperties.BackupDir, ShortName + "." + (i - 1));
                 File.Delete(newName);
                 if (File.Exists(oldName))
                     File.Move(oldName, newName);
             }
             oldName = dataFilePath;
-            newName = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(ShortName, "1"));
+            newName = Path.Combine(DPProperties.BackupDir, ShortName + ".1");
             // The slot for .1 was emptied by the rotation, so this copy does not need to
             // overwrite.
             File.Copy(oldName, newName);
@@ -482,6 +482,11 @@ namespace DiabetesPilot.Data
             // The import file is upgraded in place before it is copied over the current data file.
             ConvertAnyV3FileToV4(importPath);
             File.Copy(importPath, dataFilePath, true);
+            if (dataset != null)
+            {
+                dataset.Clear();
+                FillAll();
+            }
             UpdateAll();
             SetPref("ReportName", oldName);
             PostDatasetChange();
@@ -638,7 +643,7 @@ namespace DiabetesPilot.Data
                             foodsNew[c.ColumnName] = rOld[c.ColumnName];
                     }
                     foodsNew["ParentCat"] = customChildCat;
-                    if (rOld["ChildCat"].Equals(0))
+                    if (rOld["ChildCat"].Equals((short)0))
                     {
                         foodsNew["AttribDelete"] = true;
                         foodsNew["AttribUpdate"] = false;
@@ -833,7 +838,7 @@ namespace DiabetesPilot.Data
                     for (i3 = 0; i3 < dr.FieldCount; i3++)
                         r[dr.GetName(i3)] = dr[i3];
                     r["ParentCat"] = customChildCat;
-                    if (dr["ChildCat"].Equals(0))
+                    if (dr["ChildCat"].Equals((short)0))
                     {
                         r["AttribDelete"] = true;
                         r["AttribUpdate"] = false;
@@ -869,9 +874,10 @@ namespace DiabetesPilot.Data
 
         private void ConvertV3FileToV4()
         {
-            // The pre-conversion copy is made only once, so a later run never overwrites the first
-            // V3 snapshot with a partly converted file.
-            string backup = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(dataFilePath, ".v3"));
+            // The pre-conversion copy is made only once, in the backup folder, so a later run never
+            // overwrites the first V3 snapshot with a partly converted file.
+            Directory.CreateDirectory(DPProperties.BackupDir);
+            string backup = Path.Combine(DPProperties.BackupDir, Path.ChangeExtension(Path.GetFileName(dataFilePath), ".v3"));
             if (!File.Exists(backup))
                 File.Copy(dataFilePath, backup);
             ConvertAnyV3FileToV4(dataFilePath);
@@ -1770,6 +1776,7 @@ namespace DiabetesPilot.Data
             // Removes meal rows whose RecID no longer matches a Food record.
             cmd.CommandText = "DELETE FROM Meals WHERE RecID NOT IN (SELECT RecID FROM RecData WHERE Type='Food')";
             cmd.ExecuteNonQuery();
+            dataConnection.Close();
         }
 
         public void Repair()
