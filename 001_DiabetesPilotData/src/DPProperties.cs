@@ -34,7 +34,8 @@ namespace DiabetesPilot.Data
 				// from different assemblies can get different defaults when the registry value is
 				// absent.
 				string def = Path.GetDirectoryName( Assembly.GetCallingAssembly().Location ) + "\\";
-				return (string)RegKey.GetValue( "RootPath", def );
+				using( RegistryKey key = RegKey )
+					return (string)key.GetValue( "RootPath", def );
 			}
 		}
 		public static string ReportListFile
@@ -87,10 +88,12 @@ namespace DiabetesPilot.Data
 				RegistryKey RegKey = Registry.CurrentUser.OpenSubKey( "Software\\Sample Vendor\\Diabetes Pilot", true );
 				if( RegKey != null )
 					return RegKey;
-				// Creates the vendor and product subkeys on first use, then reopens the product
-				// key writable.
+				// Creates the vendor and product subkeys on first use, closing their handles, then
+				// reopens the product key writable.
 				RegistryKey rk = Registry.CurrentUser.OpenSubKey( "Software", true );
-				rk.CreateSubKey( "Sample Vendor" ).CreateSubKey( "Diabetes Pilot" );
+				using( RegistryKey vendor = rk.CreateSubKey( "Sample Vendor" ) )
+					vendor.CreateSubKey( "Diabetes Pilot" ).Close();
+				rk.Close();
 				return Registry.CurrentUser.OpenSubKey( "Software\\Sample Vendor\\Diabetes Pilot", true );
 			}
 		}
