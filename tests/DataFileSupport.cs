@@ -17,7 +17,7 @@ namespace Backend.Tests
         protected static string Fresh(string name)
         {
             name = "test-" + name;
-            foreach (string ext in new[] { ".dpd", ".old", ".v3" })
+            foreach (string ext in new[] { ".dpd", ".old" })
                 File.Delete(DPProperties.DataDir + name + ext);
             foreach (string ext in new[] { "1", "2", "3", "4", "v3" })
                 File.Delete(Path.Combine(DPProperties.BackupDir, name + "." + ext));
