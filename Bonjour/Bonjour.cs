@@ -198,30 +198,14 @@ namespace Bonjour {
         //  Create the connection point and initializes everything. 
         private void Init() {
             // Runs lazily from the first add_ call, and again after the last sink was removed, so
-            // it always builds a new helper list. The byte array is the IID of the event interface
-            // whose connection point is requested.
+            // it always builds a new helper list. The GUID is the IID of the event interface whose
+            // connection point is requested.
             System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
-            System.Guid tmpGuid = new System.Guid(new byte[] {
-                    127,
-                    141,
-                    174,
-                    33,
-                    254,
-                    213,
-                    207,
-                    69,
-                    182,
-                    50,
-                    207,
-                    162,
-                    194,
-                    198,
-                    180,
-                    152});
+            System.Guid tmpGuid = typeof(_IDNSSDEvents).GUID;
             // A failing HRESULT surfaces as an exception. In that case m_ConnectionPoint and the
             // helper list stay null, and the calling add_ releases its lock in finally.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tempConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tempConnectionPoint));
+            m_ConnectionPoint = tempConnectionPoint;
             // Created only here, so the list and the connection point are always set together.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
@@ -267,28 +251,28 @@ namespace Bonjour {
             try {
                 // Null before the first add and after the last remove; both cases are a no-op.
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    // score counts sinks for every event type, not just DomainFound. It is the
-                    // count before removal and is not refreshed, which works because the loop
+                    int count;
+                    // count covers the sinks of every event type, not just DomainFound. It is
+                    // taken before removal and is not refreshed, which works because the loop
                     // exits right after removing.
-                    score = m_aEventSinkHelpers.Count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             // Delegate equality compares target and method, so a new delegate
                             // built over the same method and object still matches.
                             if (((null != helper.m_DomainFoundDelegate) 
-                                        && ((helper.m_DomainFoundDelegate.Equals(handler)) != false))) {
+                                        && helper.m_DomainFoundDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 // The sink leaves the list before Unadvise, so if Unadvise throws
                                 // it is no longer tracked.
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                // score above 1 means sinks for this or other events remain on the
-                                // connection point, so it must stay connected.
-                                if ((1 < score)) {
+                                // A count above 1 means sinks for this or other events remain on
+                                // the connection point, so it must stay connected.
+                                if ((1 < count)) {
                                     break;
                                 }
                                 // The only sink is gone. Release the connection point and drop the
@@ -301,7 +285,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -339,19 +323,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_DomainLostDelegate) 
-                                        && ((helper.m_DomainLostDelegate.Equals(handler)) != false))) {
+                                        && helper.m_DomainLostDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -361,7 +345,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -399,19 +383,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_ServiceFoundDelegate) 
-                                        && ((helper.m_ServiceFoundDelegate.Equals(handler)) != false))) {
+                                        && helper.m_ServiceFoundDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -421,7 +405,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -459,19 +443,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_ServiceLostDelegate) 
-                                        && ((helper.m_ServiceLostDelegate.Equals(handler)) != false))) {
+                                        && helper.m_ServiceLostDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -481,7 +465,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -519,19 +503,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_ServiceResolvedDelegate) 
-                                        && ((helper.m_ServiceResolvedDelegate.Equals(handler)) != false))) {
+                                        && helper.m_ServiceResolvedDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -541,7 +525,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -579,19 +563,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_ServiceRegisteredDelegate) 
-                                        && ((helper.m_ServiceRegisteredDelegate.Equals(handler)) != false))) {
+                                        && helper.m_ServiceRegisteredDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -601,7 +585,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -639,19 +623,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_QueryRecordAnsweredDelegate) 
-                                        && ((helper.m_QueryRecordAnsweredDelegate.Equals(handler)) != false))) {
+                                        && helper.m_QueryRecordAnsweredDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -661,7 +645,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -699,19 +683,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_RecordRegisteredDelegate) 
-                                        && ((helper.m_RecordRegisteredDelegate.Equals(handler)) != false))) {
+                                        && helper.m_RecordRegisteredDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -721,7 +705,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -759,19 +743,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_AddressFoundDelegate) 
-                                        && ((helper.m_AddressFoundDelegate.Equals(handler)) != false))) {
+                                        && helper.m_AddressFoundDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -781,7 +765,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -819,19 +803,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_MappingCreatedDelegate) 
-                                        && ((helper.m_MappingCreatedDelegate.Equals(handler)) != false))) {
+                                        && helper.m_MappingCreatedDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -841,7 +825,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
@@ -879,19 +863,19 @@ namespace Bonjour {
             System.Threading.Monitor.Enter(this);
             try {
                 if ((null != m_aEventSinkHelpers)) {
-                    int score;
-                    score = m_aEventSinkHelpers.Count;
+                    int count;
+                    count = m_aEventSinkHelpers.Count;
                     int index;
                     index = 0;
-                    if ((0 < score)) {
+                    if ((0 < count)) {
                         do {
                             _IDNSSDEvents_SinkHelper helper;
                             helper = ((_IDNSSDEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                             if (((null != helper.m_OperationFailedDelegate) 
-                                        && ((helper.m_OperationFailedDelegate.Equals(handler)) != false))) {
+                                        && helper.m_OperationFailedDelegate.Equals(handler))) {
                                 m_aEventSinkHelpers.RemoveAt(index);
                                 m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                if ((1 < score)) {
+                                if ((1 < count)) {
                                     break;
                                 }
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
@@ -901,7 +885,7 @@ namespace Bonjour {
                             }
                             index = (index + 1);
                         }
-                        while ((index < score));
+                        while ((index < count));
                     }
                 }
             }
