@@ -205,7 +205,7 @@ namespace DiabetesPilot.Data
             // Create a new ID and return it.
             bool good;
             // New category IDs are taken from 128 to 255, the first one not already in use.
-            for (i = (short)128; i <= (short)255; i++)
+            for (i = 128; i <= 255; i++)
             {
                 good = true;
                 foreach (DPDataSet.CategoriesRow cat in dataset.Categories)
@@ -232,7 +232,7 @@ namespace DiabetesPilot.Data
                 dataset.Categories.AddCategoriesRow(cat);
                 // A new category is saved to the file at once, not on the next UpdateAll.
                 this.categoriesTableAdapter.Update(dataset.Categories);
-                return (short)i;
+                return i;
             }
         }
 
@@ -350,7 +350,7 @@ namespace DiabetesPilot.Data
 
         public void AutoBackup(bool force)
         {
-            const int DAYSTOKEEP = 4;
+            const int COPIESTOKEEP = 4;
             TimeSpan d = TimeSpan.FromDays(2);
             if (!Directory.Exists(DPProperties.BackupDir))
             {
@@ -376,7 +376,7 @@ namespace DiabetesPilot.Data
             string newName;
             // Rotates copies: .3 to .4, .2 to .3, .1 to .2, dropping the old .4, so at most four
             // copies are kept and .1 is always the newest.
-            for (i = DAYSTOKEEP; i > 1; i--)
+            for (i = COPIESTOKEEP; i > 1; i--)
             {
                 newName = Path.Combine(DPProperties.BackupDir, ShortName + "." + i);
                 oldName = Path.Combine(DPProperties.BackupDir, ShortName + "." + (i - 1));
@@ -406,8 +406,7 @@ namespace DiabetesPilot.Data
                 Directory.CreateDirectory(DPProperties.BackupDir);
             }
             DirectoryInfo diinfo = new DirectoryInfo(DPProperties.BackupDir);
-            FileInfo[] result = diinfo.GetFiles("*");
-            return result;
+            return diinfo.GetFiles("*");
         }
 
         private void SetConnectionFile(string filename)
@@ -1105,7 +1104,7 @@ namespace DiabetesPilot.Data
             string result;
             // A missing or NULL stored value falls back to the built-in default below; unknown
             // names throw.
-            if (re.Read() && ((IDataRecord)re)["PrefVal"] != System.DBNull.Value)
+            if (re.Read() && re["PrefVal"] != System.DBNull.Value)
             {
                 result = re.GetString(1);
             }
@@ -1901,16 +1900,16 @@ namespace DiabetesPilot.Data
                     max = 0;
                     view.RowFilter = "ChildCat > 30000";
                     view.Sort = "ChildCat";
-                    short temp;
-                    temp = 30000;
+                    short previous;
+                    previous = 30000;
                     for (int j = 0; j < view.Count; j++)
                     {
-                        if (((DPDataSet.FoodsRow)view[j].Row).ChildCat > temp + 1)
+                        if (((DPDataSet.FoodsRow)view[j].Row).ChildCat > previous + 1)
                         {
-                            max = temp;
+                            max = previous;
                             break;
                         }
-                        temp = ((DPDataSet.FoodsRow)view[j].Row).ChildCat;
+                        previous = ((DPDataSet.FoodsRow)view[j].Row).ChildCat;
                     }
                     // No gap found means every ID in the range is taken; the user must delete
                     // groups before a new one can be made.
@@ -1953,14 +1952,14 @@ namespace DiabetesPilot.Data
                 Stream inS = new GZipInputStream(File.OpenRead(file));
                 File.Delete(dataFilePath);
                 FileStream outS = File.Create(dataFilePath);
-                int showMax = 2048;
+                int count = 2048;
                 byte[] buffer = new byte[2048];
                 while (true)
                 {
                     // Copies in 2048-byte chunks until the stream reports zero bytes read.
-                    showMax = inS.Read(buffer, 0, showMax);
-                    if (showMax > 0)
-                        outS.Write(buffer, 0, showMax);
+                    count = inS.Read(buffer, 0, count);
+                    if (count > 0)
+                        outS.Write(buffer, 0, count);
                     else
                         break;
                 }

@@ -85,9 +85,9 @@ namespace DiabetesPilot.Data
 			{
 				// Each access opens a new writable handle that is never closed here; callers own
 				// it.
-				RegistryKey RegKey = Registry.CurrentUser.OpenSubKey( "Software\\Sample Vendor\\Diabetes Pilot", true );
-				if( RegKey != null )
-					return RegKey;
+				RegistryKey key = Registry.CurrentUser.OpenSubKey( "Software\\Sample Vendor\\Diabetes Pilot", true );
+				if( key != null )
+					return key;
 				// Creates the vendor and product subkeys on first use, closing their handles, then
 				// reopens the product key writable.
 				RegistryKey rk = Registry.CurrentUser.OpenSubKey( "Software", true );
