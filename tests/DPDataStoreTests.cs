@@ -10,7 +10,7 @@ namespace Backend.Tests
     public class DPDataStoreTests : DataFileSupport
     {
         [Fact]
-        public void D1_CreateCopiesTheTemplateEmptied()
+        public void CreateCopiesTheTemplateEmptied()
         {
             string name = Fresh("create");
             DPDataStore.Create(name);
@@ -29,7 +29,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D2_OpenLoadsTheTablesAndRenumbersCategories()
+        public void OpenLoadsTheTablesAndRenumbersCategories()
         {
             string name = Fresh("open.with.dots");
             DPDataStore store = Open(name, true);
@@ -61,7 +61,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D3_LockHeldByAnotherThreadKeepsTheFileClosed()
+        public void LockHeldByAnotherThreadKeepsTheFileClosed()
         {
             string name = Fresh("lock");
             DPDataStore first = new DPDataStore();
@@ -92,7 +92,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D4_EditsAreSavedAndReadBack()
+        public void EditsAreSavedAndReadBack()
         {
             string name = Fresh("save");
             DPDataStore store = Open(name, true);
@@ -112,7 +112,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D4_TablesAreRefreshedPurgedAndCleaned()
+        public void TablesAreRefreshedPurgedAndCleaned()
         {
             string name = Fresh("tables");
             DPDataStore store = Open(name, true);
@@ -141,7 +141,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D5_PreferencesAreStoredWithBuiltInDefaults()
+        public void PreferencesAreStoredWithBuiltInDefaults()
         {
             string name = Fresh("prefs");
             DPDataStore store = new DPDataStore();
@@ -159,7 +159,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D6_CategoryIDsAreFoundOrMadeAndSaved()
+        public void CategoryIDsAreFoundOrMadeAndSaved()
         {
             string name = Fresh("categories");
             DPDataStore store = Open(name, true);
@@ -171,7 +171,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D6_TheFirstCategoryOfANewFileIsMadeAndSaved()
+        public void TheFirstCategoryOfANewFileIsMadeAndSaved()
         {
             string name = Fresh("categories-new");
             DPDataStore store = new DPDataStore();
@@ -186,7 +186,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D6_CategoryIDsUseTheWholeRangeUpTo255AndNoMore()
+        public void CategoryIDsUseTheWholeRangeUpTo255AndNoMore()
         {
             string name = Fresh("categories-full");
             DPDataStore store = Open(name, true);
@@ -199,7 +199,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D7_NewFoodGroupIDsStartAt30000()
+        public void NewFoodGroupIDsStartAt30000()
         {
             string name = Fresh("groups");
             DPDataStore store = Open(name, true);
@@ -211,7 +211,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D7_NearTheTopTheFirstGapAbove30000IsUsed()
+        public void NearTheTopTheFirstGapAbove30000IsUsed()
         {
             string name = Fresh("groups-gap");
             DPDataStore store = Open(name, true);
@@ -221,7 +221,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D11_AutomaticBackupsRotateAndRestore()
+        public void AutomaticBackupsRotateAndRestore()
         {
             string name = Fresh("auto.backup");
             DPDataStore store = Open(name, true);
@@ -246,7 +246,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D12_BackupIsGzipAndRestoreReloads()
+        public void BackupIsGzipAndRestoreReloads()
         {
             string name = Fresh("backup");
             string file = Path.Combine(Path.GetTempPath(), name + ".gz");
@@ -270,7 +270,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D13_ExportFoldsServingsIntoNamesAndImportUnfoldsThem()
+        public void ExportFoldsServingsIntoNamesAndImportUnfoldsThem()
         {
             string name = Fresh("export");
             DPDataStore store = Open(name, true);
@@ -297,7 +297,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D14_PhoneFilesCarryUtcJulianDaysAndOpenInLocalTime()
+        public void PhoneFilesCarryUtcJulianDaysAndOpenInLocalTime()
         {
             string name = Fresh("phone");
             string phone = Path.Combine(Path.GetTempPath(), name + ".sqlite");
@@ -316,7 +316,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D15_RepairDropsOrphanMealsEmptyServingsAndDuplicateFoods()
+        public void RepairDropsOrphanMealsEmptyServingsAndDuplicateFoods()
         {
             string name = Fresh("repair");
             DPDataStore store = Open(name, true);
@@ -342,7 +342,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D16_StandardFoodsAreReplacedAndCustomFoodsKept()
+        public void StandardFoodsAreReplacedAndCustomFoodsKept()
         {
             string name = Fresh("standard");
             DPDataStore store = Open(name, true);
@@ -360,7 +360,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D18_CloseAndDelete()
+        public void CloseAndDelete()
         {
             string name = Fresh("close");
             DPDataStore store = Open(name, true);

@@ -9,7 +9,7 @@ namespace Backend.Tests
     public class DPPropertiesTests
     {
         [Fact]
-        public void D17_PathsFollowTheRegistryOrTheLibraryFolder()
+        public void PathsFollowTheRegistryOrTheLibraryFolder()
         {
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Sample Vendor", false);
             using (RegistryKey key = DPProperties.RegKey)

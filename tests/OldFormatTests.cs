@@ -104,7 +104,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D8_V3FileGetsTheV4ColumnsAndServingsSplitOut()
+        public void V3FileGetsTheV4ColumnsAndServingsSplitOut()
         {
             string name = Fresh("v3");
             MakeV3(PathOf(name), null, "Apple [1 medium]");
@@ -119,7 +119,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D8_ThePreConversionCopyIsMadeOnce()
+        public void ThePreConversionCopyIsMadeOnce()
         {
             string name = Fresh("v3-copy");
             string copy = Path.Combine(DPProperties.BackupDir, name + ".v3");
@@ -131,7 +131,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D8_AServingAlreadyThereWinsOverTheBrackets()
+        public void AServingAlreadyThereWinsOverTheBrackets()
         {
             string name = Fresh("v3-serving");
             MakeV3(PathOf(name), "2 slices", "Apple [1 medium]");
@@ -139,7 +139,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D9_V1FileIsConvertedThroughV3ToV4()
+        public void V1FileIsConvertedThroughV3ToV4()
         {
             string name = Fresh("v1");
             WriteV1(PathOf(name), OldData());
@@ -147,7 +147,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D10_V2FileIsConvertedThroughV3ToV4()
+        public void V2FileIsConvertedThroughV3ToV4()
         {
             string name = Fresh("v2");
             WriteV2(PathOf(name), OldData());
@@ -155,7 +155,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void D12_RestoreOfAV1FileConvertsAndReloads()
+        public void RestoreOfAV1FileConvertsAndReloads()
         {
             string name = Fresh("restore-v1");
             string old = Path.Combine(Path.GetTempPath(), name + ".dpd");
