@@ -27,7 +27,7 @@ namespace Backend.Tests
                 + "INSERT INTO Meals (RecID, ChildCat, FoodDesc, Servings) VALUES (1, 0, '" + food + "', 1);");
         }
 
-        private static void Set(DataTable table, params object[] namesAndValues)
+        private static void AddRow(DataTable table, params object[] namesAndValues)
         {
             DataRow row = table.NewRow();
             for (int i = 0; i < namesAndValues.Length; i += 2)
@@ -40,15 +40,15 @@ namespace Backend.Tests
         private static DPDataSetV1 OldData()
         {
             DPDataSetV1 old = new DPDataSetV1();
-            Set(old.Categories, "CatID", (short)1, "CatName", "Breakfast", "CatChanged", false, "SortOrder", 5);
-            Set(old.Categories, "CatID", (short)130, "CatName", "Gym", "CatChanged", false, "SortOrder", 2);
+            AddRow(old.Categories, "CatID", (short)1, "CatName", "Breakfast", "CatChanged", false, "SortOrder", 5);
+            AddRow(old.Categories, "CatID", (short)130, "CatName", "Gym", "CatChanged", false, "SortOrder", 2);
             foreach (object[] r in new[] { new object[] { 7, "Food", 45.0 }, new object[] { 8, "BG", 110.0 } })
-                Set(old.RecData, "RecID", r[0], "Type", r[1], "Value", r[2], "Time", new DateTime(2025, 6, 1, 8, 0, 0), "CatID", (short)1, "RecPos", 0,
+                AddRow(old.RecData, "RecID", r[0], "Type", r[1], "Value", r[2], "Time", new DateTime(2025, 6, 1, 8, 0, 0), "CatID", (short)1, "RecPos", 0,
                     "AttribArchive", true, "AttribDelete", true, "AttribNew", true, "AttribPrivate", true, "AttribUpdate", true);
-            Set(old.Foods, "RecID", 1, "FoodDesc", "Cereals", "NDBID", 0, "ParentCat", (short)-101, "ChildCat", (short)5, "CatID", (short)0);
-            Set(old.Foods, "RecID", 2, "FoodDesc", "Oatmeal", "NDBID", 8120, "ParentCat", (short)5, "ChildCat", (short)0, "CatID", (short)0, "Carbs", 27.0);
-            Set(old.Foods, "RecID", 3, "FoodDesc", "Pie", "NDBID", 0, "ParentCat", (short)9, "ChildCat", (short)0, "CatID", (short)0, "Carbs", 40.0);
-            Set(old.Meals, "RecKey", 1, "RecID", 7, "FoodDesc", "Oatmeal", "NDBID", 8120, "ParentCat", (short)5, "ChildCat", (short)0, "Carbs", 27.0, "Servings", 1.0);
+            AddRow(old.Foods, "RecID", 1, "FoodDesc", "Cereals", "NDBID", 0, "ParentCat", (short)-101, "ChildCat", (short)5, "CatID", (short)0);
+            AddRow(old.Foods, "RecID", 2, "FoodDesc", "Oatmeal", "NDBID", 8120, "ParentCat", (short)5, "ChildCat", (short)0, "CatID", (short)0, "Carbs", 27.0);
+            AddRow(old.Foods, "RecID", 3, "FoodDesc", "Pie", "NDBID", 0, "ParentCat", (short)9, "ChildCat", (short)0, "CatID", (short)0, "Carbs", 40.0);
+            AddRow(old.Meals, "RecKey", 1, "RecID", 7, "FoodDesc", "Oatmeal", "NDBID", 8120, "ParentCat", (short)5, "ChildCat", (short)0, "Carbs", 27.0, "Servings", 1.0);
             return old;
         }
 
